@@ -1,0 +1,95 @@
+using System;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Data;
+using Avalonia.Interactivity;
+using ObneRix.Desktop.ViewModels.Rules;
+using Microsoft.Extensions.DependencyInjection;
+using ReactiveUI;
+
+namespace ObneRix.Desktop.Views.Rules
+{
+    public partial class RuleEditView : UserControl, IViewFor<RuleEditViewModel>
+    {
+        public static readonly AvaloniaProperty ViewModelProperty =
+            AvaloniaProperty.Register<RuleEditView, RuleEditViewModel?>(nameof(ViewModel));
+
+        public RuleEditViewModel? ViewModel
+        {
+            get
+            {
+                return (RuleEditViewModel?)GetValue(ViewModelProperty);
+            }
+            set
+            {
+                SetValue(ViewModelProperty, value, BindingPriority.LocalValue);
+            }
+        }
+
+        object? IViewFor.ViewModel
+        {
+            get
+            {
+                return ViewModel;
+            }
+            set
+            {
+                ViewModel = (RuleEditViewModel?)value;
+            }
+        }
+
+        public RuleEditView()
+        {
+            InitializeComponent(true);
+            DataContext = App.Services.GetService<RuleEditViewModel>();
+            this.WhenActivated((Action<IDisposable> disposables) =>
+            {
+                if (ViewModel != null)
+                {
+                    ViewModel.WhenAnyValue(x => x.OutboundType).Subscribe(UpdateCheckIcons);
+                    UpdateCheckIcons(ViewModel.OutboundType);
+                }
+            });
+        }
+
+        private void UpdateCheckIcons(RuleOutboundType type)
+        {
+            Control? directIcon = this.FindControl<Control>("DirectCheckIcon");
+            Control? rejectIcon = this.FindControl<Control>("RejectCheckIcon");
+            if (directIcon != null)
+            {
+                directIcon.IsVisible = type == RuleOutboundType.Direct;
+            }
+
+            if (rejectIcon != null)
+            {
+                rejectIcon.IsVisible = type == RuleOutboundType.Reject;
+            }
+        }
+
+        private void OnDirectClicked(object sender, RoutedEventArgs e)
+        {
+            if (ViewModel != null)
+            {
+                ViewModel.SelectOutboundType(RuleOutboundType.Direct);
+            }
+        }
+
+        private void OnRejectClicked(object sender, RoutedEventArgs e)
+        {
+            if (ViewModel != null)
+            {
+                ViewModel.SelectOutboundType(RuleOutboundType.Reject);
+            }
+        }
+
+        private void OnProxyServerClicked(object? sender, RoutedEventArgs e)
+        {
+            if (sender is Button button && button.Tag is string text && ViewModel != null)
+            {
+                ViewModel.SelectOutboundType(RuleOutboundType.Proxy);
+                ViewModel.SelectProxyServer(text);
+            }
+        }
+    }
+}
