@@ -281,8 +281,11 @@ public class ApiClient
 
     public static string GetWindowsUserSid()
     {
+        // Falls back to "default" when the identity has no user SID, or off Windows, where there
+        // is no Windows identity.
+        if (!OperatingSystem.IsWindows())
+            return "default";
         var identity = WindowsIdentity.GetCurrent();
-        // Falls back to "default" when the identity has no user SID.
         return identity.User?.Value ?? "default";
     }
 

@@ -1,0 +1,32 @@
+using ObneRix.Core.Models;
+using ObneRix.Store;
+
+namespace ObneRix.Tests;
+
+public class AppDataStoreManagerTests
+{
+    [Fact]
+    public async Task User_and_proxy_state_round_trip_and_a_corrupt_file_reads_as_default()
+    {
+        var store = AppDataStoreManager.Instance;
+        await store.SaveUserStateAsync(new UserState { IsLoggedIn = true, Token = "abc", Email = "a@b.example", SupportRegion = ["US"] });
+        await store.SaveCurrentNodeAsync("🇯🇵 Tokyo 01");
+        await store.SaveClashApiPortAsync(9191);
+
+        var user = await store.GetUserStateAsync();
+        Assert.True(user.IsLoggedIn);
+        Assert.Equal("abc", user.Token);
+        Assert.Equal(["US"], user.SupportRegion);
+        var proxy = await store.GetProxyStateAsync();
+        Assert.Equal("🇯🇵 Tokyo 01", proxy.CurrentNode);
+        Assert.Equal(9191, proxy.ClashApiPort);
+
+        await File.WriteAllTextAsync(TestEnvironment.StateFile("user_state.json"), "{ not json");
+        var fallback = await store.GetUserStateAsync();
+        Assert.False(fallback.IsLoggedIn);
+        Assert.Equal(string.Empty, fallback.Token);
+
+        await store.ClearUserDataAsync();
+        Assert.False(File.Exists(TestEnvironment.StateFile("user_state.json")));
+    }
+}
