@@ -2032,6 +2032,12 @@ namespace ObneRix.Core.Resx {
             }
         }
         
+        public static string SuccessTitle {
+            get {
+                return ResourceManager.GetString("SuccessTitle", resourceCulture);
+            }
+        }
+        
         public static string SyncError {
             get {
                 return ResourceManager.GetString("SyncError", resourceCulture);
