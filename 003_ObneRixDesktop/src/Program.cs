@@ -24,6 +24,9 @@ internal sealed class Program
 
     private static bool IsAdministrator()
     {
+        // Off Windows there is no Windows identity; a privileged process counts as elevated.
+        if (!OperatingSystem.IsWindows())
+            return Environment.IsPrivilegedProcess;
         try
         {
             using var identity = WindowsIdentity.GetCurrent();

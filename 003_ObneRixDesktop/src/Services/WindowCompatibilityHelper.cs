@@ -7,6 +7,8 @@ using System;
 
 namespace ObneRix.Desktop.Services;
 
+using Utils = ObneRix.Core.Common.Utils;
+
 /// <summary>
 /// 窗口兼容性助手
 /// </summary>

@@ -9,6 +9,8 @@ using ReactiveUI;
 
 namespace ObneRix.Desktop.ViewModels;
 
+using Utils = ObneRix.Core.Common.Utils;
+
 public class AboutViewModel : ViewModelBase, IRoutableViewModel
 {
     private readonly IServiceProvider _serviceProvider;

@@ -5,7 +5,7 @@ using ObneRix.Api;
 using ObneRix.Core.Common;
 using ObneRix.Core.Models.Responses;
 using ObneRix.Core.Resx;
-using ObneRix.Desktop.Services;
+using ObneRix.Services;
 using ObneRix.Store;
 using Microsoft.Extensions.Logging;
 using ReactiveUI;

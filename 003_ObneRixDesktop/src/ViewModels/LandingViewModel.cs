@@ -4,7 +4,6 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using ObneRix.Api;
-using ObneRix.Business.Navigation;
 using ObneRix.Core.Common;
 using ObneRix.Core.Resx;
 using ObneRix.Desktop.ViewModels.Accounts;

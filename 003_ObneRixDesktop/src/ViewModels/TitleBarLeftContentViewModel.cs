@@ -2,7 +2,6 @@ using ReactiveUI;
 using System;
 using System.Reactive.Linq;
 using System.Windows.Input;
-using ObneRix.Desktop.States;
 
 namespace ObneRix.Desktop.ViewModels;
 public class TitleBarLeftContentViewModel : ViewModelBase, IRoutableViewModel

@@ -10,6 +10,8 @@ using System;
 
 namespace ObneRix.Desktop.Views;
 
+using Utils = ObneRix.Core.Common.Utils;
+
 public partial class AccountSettingsView : ReactiveUserControl<AccountSettingsViewModel>
 {
     public AccountSettingsView()

@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Windows.Input;
 using Avalonia.Controls;
 using Avalonia.Input;
@@ -11,7 +10,7 @@ using ReactiveUI;
 
 namespace ObneRix.Desktop.Views;
 
-public class ChangePasswordDialog : Window
+public partial class ChangePasswordDialog : Window
 {
     public ChangePasswordDialog()
     {
@@ -35,12 +34,5 @@ public class ChangePasswordDialog : Window
             vm.ChangePasswordCommand.Execute().Subscribe(_ => { }, _ => { });
             e.Handled = true;
         }
-    }
-
-    [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.1.0")]
-    [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml) AvaloniaXamlLoader.Load(this);
     }
 }

@@ -1,5 +1,3 @@
-using System.CodeDom.Compiler;
-using System.Diagnostics.CodeAnalysis;
 using Avalonia.ReactiveUI;
 using ObneRix.Desktop.ViewModels;
 using Microsoft.Extensions.DependencyInjection;
@@ -19,11 +17,8 @@ using Ursa.Controls;
 
 namespace ObneRix.Desktop.Views;
 
-public class MainView : UserControl, IViewFor<MainViewModel>
+public partial class MainView : UserControl, IViewFor<MainViewModel>
 {
-    [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.1.0")]
-    internal global::Avalonia.Controls.ListBox MenuList;
-
     public MainView()
     {
         InitializeComponent();
@@ -47,17 +42,5 @@ public class MainView : UserControl, IViewFor<MainViewModel>
     {
         get => ViewModel;
         set => ViewModel = (MainViewModel)value!;
-    }
-
-    [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.1.0")]
-    [ExcludeFromCodeCoverage]
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-        var nameScope = this.FindNameScope();
-        MenuList = nameScope?.Find<global::Avalonia.Controls.ListBox>("MenuList");
     }
 }

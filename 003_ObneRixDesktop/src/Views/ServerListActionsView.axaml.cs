@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace ObneRix.Desktop.Views;
+
+public partial class ServerListActionsView : UserControl
+{
+    public ServerListActionsView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,20 @@
+#!/usr/bin/env bash
+# Starts the stand-ins (backend API server and VPN service) on local ports, then the program,
+# pointed at the stand-in API server. Under Xvfb when there is no display.
+set -euo pipefail
+cd "$(dirname "$0")"
+
+API_PORT="${API_PORT:-5180}"
+APPCAST_VERSION="${APPCAST_VERSION:-1.0.0}"
+
+dotnet build ObneRix.sln -v q -nologo
+dotnet run --no-build --project stubs/ApiServer -- --port "$API_PORT" --version "$APPCAST_VERSION" &
+API_PID=$!
+trap 'kill $API_PID 2>/dev/null || true' EXIT
+
+export OBNERIX_API_SERVER="http://127.0.0.1:$API_PORT"
+if [ -z "${DISPLAY:-}" ]; then
+  xvfb-run -a -s "-screen 0 1280x800x24" dotnet run --no-build --project 003_ObneRixDesktop
+else
+  dotnet run --no-build --project 003_ObneRixDesktop
+fi
