@@ -108,7 +108,7 @@ public partial class App : Application
         services.AddTransient<RegisterViewModel>();
         services.AddTransient<ForgotPasswordViewModel>();
         services.AddSingleton<HomeViewModel>();
-        services.AddTransient<ServerListViewModel>();
+        services.AddSingleton<ServerListViewModel>();
         services.AddTransient<AccountSettingsViewModel>();
         services.AddTransient<LogsViewModel>();
 

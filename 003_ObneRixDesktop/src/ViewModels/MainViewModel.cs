@@ -166,6 +166,8 @@ public class MainViewModel : ViewModelBase, IScreen
 
     private void OnScreenChanged(IRoutableViewModel? screen)
     {
+        HeaderActions = screen is ServerListViewModel serverList ? new ServerListActionsViewModel(serverList) : null;
+
         // A screen of the menu reached by other means (Home's server button, for example) selects
         // its entry without navigating again.
         if (screen != null && Router.NavigationStack.Count == 1)
