@@ -1,26 +1,57 @@
 using System.Runtime.CompilerServices;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.ReactiveUI;
+using ObneRix.Desktop;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+[assembly: Avalonia.Headless.AvaloniaTestApplication(typeof(ObneRix.Tests.TestEnvironment))]
 
 namespace ObneRix.Tests;
 
 /// <summary>
 /// Points the application data folder at a fresh temporary folder before any test runs, so the
-/// state files the program writes never touch the user's own, and picks the language as the
-/// program does.
+/// state files the program writes never touch the user's own; starts the API server stand-in and
+/// points the program at it with its setting; and starts the program's App headless, through its
+/// own start-up, for the tests of screens.
 /// </summary>
 internal static class TestEnvironment
 {
     public static readonly string AppDataRoot = Path.Combine(Path.GetTempPath(), "obnerix-tests-" + Guid.NewGuid().ToString("N"));
+
+    public static StandIn ApiServer { get; private set; } = null!;
+
+    /// <summary>
+    /// Every window the program opened (message boxes among them), newest last.
+    /// </summary>
+    public static List<Window> OpenedWindows { get; } = [];
 
     [ModuleInitializer]
     internal static void Initialize()
     {
         Directory.CreateDirectory(AppDataRoot);
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", AppDataRoot);
+        ApiServer = new StandIn("ApiServer", "--port", "{port}").WaitForPort();
+        Environment.SetEnvironmentVariable(App.ApiServerSetting, ApiServer.Url);
         // As at the program's start: the language service sets the culture the API client sends.
         _ = ObneRix.Services.LanguageService.Instance;
     }
 
+    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<App>()
+        .UseHeadless(new AvaloniaHeadlessPlatformOptions())
+        .UseReactiveUI()
+        .AfterSetup(_ => Window.WindowOpenedEvent.AddClassHandler<Window>((window, _) => OpenedWindows.Add(window)));
+
     public static string StateFile(string name) => Path.Combine(AppDataRoot, "ObneRix", name);
+
+    /// <summary>
+    /// Lets the UI thread run until the condition holds, at most ten seconds.
+    /// </summary>
+    public static async Task WaitUntil(Func<bool> condition)
+    {
+        for (var i = 0; i < 500 && !condition(); i++)
+            await Task.Delay(20);
+        Assert.True(condition(), "condition not reached in time");
+    }
 }
