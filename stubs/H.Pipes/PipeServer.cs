@@ -115,6 +115,15 @@ public sealed class PipeServer<T>(string pipeName) : IAsyncDisposable
         return null;
     }
 
+    /// <summary>
+    /// Sends one message to every connected client, or only to those the predicate picks; throws
+    /// if a write fails.
+    /// </summary>
+    public Task WriteAsync(T value, Predicate<PipeConnection<T>>? predicate = null, CancellationToken cancellationToken = default) =>
+        Task.WhenAll(_connections.Keys
+            .Where(connection => connection.IsConnected && (predicate is null || predicate(connection)))
+            .Select(connection => connection.WriteAsync(value, cancellationToken)));
+
     /// <summary>Stops accepting, closes every open connection and releases the pipe.</summary>
     public async ValueTask DisposeAsync()
     {
