@@ -644,7 +644,7 @@ namespace ObneRix.Store
                                     // ClashApiHandler use the same port.
                                     if (ClashApiPort == 0)
                                     {
-                                        ClashApiPort = ObneRix.Core.Common.Utils.GetFreePort(9090);
+                                        await UpdateClashApiPort(ObneRix.Core.Common.Utils.GetFreePort(9090));
                                         ClashApiHandler.Instance.UpdateApiUrl(ClashApiPort);
                                     }
                                     string updatedJson = ObneRix.Business.Utils.ProfileUtils.UpdateConfig(doc, ClashApiPort);
