@@ -2,6 +2,6 @@
 using Avalonia.Metadata;
 
 [assembly: XmlnsDefinition("https://irihi.tech/ursa", "Ursa.Controls")]
-[assembly: XmlnsDefinition("https://irihi.tech/ursa/themes/semi", "Ursa.Themes.Semi")]
-// The views declare the Semi "assist" namespace but set no attached property from it yet.
+// Semi theme's "assist" namespace: LogViewerWindow declares it but sets no attached property from
+// it, so it points at a namespace with no types yet; add them here (namespace Ursa.Themes.Semi) if a view starts using one.
 [assembly: XmlnsDefinition("https://irihi.tech/ursa/themes/semi/assist", "Ursa.Themes.Semi")]
