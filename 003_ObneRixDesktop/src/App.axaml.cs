@@ -73,7 +73,11 @@ public partial class App : Application
 
         var apiClient = Services.GetRequiredService<ApiClient>();
         apiClient.SetApiServer(Environment.GetEnvironmentVariable(ApiServerSetting));
-        Sparkle = new SparkleUpdater(apiClient.GetUpdateUrl());
+        // The running version is the desktop program's, whichever assembly started the process.
+        Sparkle = new SparkleUpdater(apiClient.GetUpdateUrl())
+        {
+            CurrentVersion = typeof(App).Assembly.GetName().Version!.ToString()
+        };
 
         _ = Services.GetRequiredService<SingleInstancePipeManager>().StartPipeServer();
     }
@@ -111,6 +115,11 @@ public partial class App : Application
         services.AddTransient<ServerListViewModel>();
         services.AddTransient<AccountSettingsViewModel>();
         services.AddTransient<LogsViewModel>();
+        services.AddTransient<LogViewerViewModel>();
+        services.AddTransient<AboutViewModel>();
+        services.AddTransient<AppDescriptionViewModel>();
+        services.AddTransient<OpenSourceCreditsViewModel>();
+        services.AddTransient<SettingsViewModel>();
 
         return services.BuildServiceProvider();
     }

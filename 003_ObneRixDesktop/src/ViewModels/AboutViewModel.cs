@@ -3,7 +3,10 @@ using System.Reactive;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Reflection;
-using ObneRix.Core.Common;
+using System.Threading.Tasks;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
 using Microsoft.Extensions.DependencyInjection;
 using ReactiveUI;
 
@@ -37,6 +40,12 @@ public class AboutViewModel : ViewModelBase, IRoutableViewModel
             OpenUrl("https://docs.product.example/legal/privacy-policy");
         });
 
+        OpenWebsiteCommand = ReactiveCommand.Create(() =>
+        {
+            OpenUrl("https://www.product-home.example/");
+        });
+
+        CopyVersionCommand = ReactiveCommand.CreateFromTask(ExecuteCopyVersionAsync);
         OpenSourceCreditsCommand = ReactiveCommand.Create(ExecuteOpenSourceCredits);
         OpenAppDescriptionCommand = ReactiveCommand.Create(ExecuteOpenAppDescription);
         VersionTapCommand = ReactiveCommand.Create(ExecuteVersionTap);
@@ -61,6 +70,8 @@ public class AboutViewModel : ViewModelBase, IRoutableViewModel
     public ReactiveCommand<Unit, Unit> OpenSourceCreditsCommand { get; }
     public ReactiveCommand<Unit, Unit> OpenAppDescriptionCommand { get; }
     public ReactiveCommand<Unit, Unit> VersionTapCommand { get; }
+    public ReactiveCommand<Unit, Unit> OpenWebsiteCommand { get; }
+    public ReactiveCommand<Unit, Unit> CopyVersionCommand { get; }
 
     private string GetApplicationVersion()
     {
@@ -96,6 +107,20 @@ public class AboutViewModel : ViewModelBase, IRoutableViewModel
             // This matches the field's initial value, so the screen shows the same text whether
             // lookup fails or never ran.
             return "1.1.1";
+        }
+    }
+
+    /// <summary>
+    /// A click on the version row counts as a version tap and copies the version through the main
+    /// window's clipboard.
+    /// </summary>
+    private async Task ExecuteCopyVersionAsync()
+    {
+        ExecuteVersionTap();
+        if (Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop
+            && TopLevel.GetTopLevel(desktop.MainWindow)?.Clipboard is { } clipboard)
+        {
+            await clipboard.SetTextAsync(Version);
         }
     }
 

@@ -34,7 +34,7 @@ public class MainViewModel : ViewModelBase, IScreen
         typeof(AccountSettingsViewModel),
         typeof(HomeViewModel),
         typeof(LogsViewModel),
-        typeof(HomeViewModel),
+        typeof(AboutViewModel),
     ];
 
     public RoutingState Router { get; } = new();

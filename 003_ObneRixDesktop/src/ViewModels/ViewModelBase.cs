@@ -1,3 +1,4 @@
+using ObneRix.Services;
 using ReactiveUI;
 
 namespace ObneRix.Desktop.ViewModels;
@@ -9,4 +10,9 @@ namespace ObneRix.Desktop.ViewModels;
 public class ViewModelBase : ReactiveObject, IActivatableViewModel
 {
     public ViewModelActivator Activator { get; } = new();
+
+    /// <summary>
+    /// The IxtalioUI text of the key in the current language, or the key itself when there is none.
+    /// </summary>
+    protected static string GetLocalizedString(string key) => LanguageService.Instance.GetString(key);
 }
