@@ -8,6 +8,7 @@ using ObneRix.Api;
 using ObneRix.Desktop.Services;
 using ObneRix.Desktop.ViewModels;
 using ObneRix.Desktop.ViewModels.Accounts;
+using ObneRix.Desktop.ViewModels.Rules;
 using ObneRix.Desktop.Views;
 using ObneRix.Network.Api;
 using ObneRix.Services;
@@ -56,7 +57,7 @@ public partial class App : Application
 
     /// <summary>
     /// Logging, the service provider, the language, the stored state, the API server setting, the
-    /// updater and the single-instance pipe server, in that order.
+    /// updater, the single-instance pipe server and the rules' background sync, in that order.
     /// </summary>
     public static void Start()
     {
@@ -76,11 +77,13 @@ public partial class App : Application
         Sparkle = new SparkleUpdater(apiClient.GetUpdateUrl());
 
         _ = Services.GetRequiredService<SingleInstancePipeManager>().StartPipeServer();
+        Services.GetRequiredService<MyRulesSyncService>().StartBackgroundSync(TimeSpan.FromSeconds(30));
     }
 
     private static void Stop()
     {
         Sparkle?.Dispose();
+        Services.GetRequiredService<MyRulesSyncService>().StopBackgroundSync();
         Log.CloseAndFlush();
     }
 
@@ -96,7 +99,9 @@ public partial class App : Application
 
         services.AddSingleton<SingleInstancePipeManager>();
         services.AddSingleton<WindowMessageListener>();
+        services.AddSingleton<RulesDbService>();
         services.AddSingleton<MyRulesDbService>();
+        services.AddSingleton<MyRulesSyncService>();
 
         services.AddSingleton<MainViewModel>();
         services.AddSingleton<IScreen>(sp => sp.GetRequiredService<MainViewModel>());
@@ -111,6 +116,9 @@ public partial class App : Application
         services.AddTransient<ServerListViewModel>();
         services.AddTransient<AccountSettingsViewModel>();
         services.AddTransient<LogsViewModel>();
+        services.AddSingleton<RuleListViewModel>();
+        services.AddTransient<RuleSelectionViewModel>();
+        services.AddTransient<RuleEditViewModel>();
 
         return services.BuildServiceProvider();
     }

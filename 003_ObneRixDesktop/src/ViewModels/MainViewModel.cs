@@ -32,7 +32,7 @@ public class MainViewModel : ViewModelBase, IScreen
         typeof(HomeViewModel),
         typeof(ServerListViewModel),
         typeof(AccountSettingsViewModel),
-        typeof(HomeViewModel),
+        typeof(RuleListViewModel),
         typeof(LogsViewModel),
         typeof(HomeViewModel),
     ];

@@ -6,6 +6,7 @@ using System.Resources;
 using ObneRix.Business.Models;
 using ObneRix.Core.Resx;
 using ObneRix.Desktop.Services;
+using ObneRix.Services;
 using ObneRix.Store;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
@@ -209,7 +210,7 @@ public class RuleListViewModel : ViewModelBase, IRoutableViewModel, IDisposable
         }).DisposeWith(_disposables);
         
         // 当视图激活时刷新数据
-        this.WhenActivated(disposables =>
+        this.WhenActivated((CompositeDisposable disposables) =>
         {
             _logger.LogInformation("RuleListViewModel 激活");
             // The returned task is not awaited; LoadRulesAsync catches and logs its own failures.
