@@ -110,6 +110,13 @@ public partial class App : Application
         services.AddSingleton<HomeViewModel>();
         services.AddTransient<ServerListViewModel>();
         services.AddTransient<AccountSettingsViewModel>();
+        services.AddTransient<ChangePasswordDialogViewModel>();
+        services.AddTransient<BindEmailDialogViewModel>();
+        services.AddTransient<ForgotPasswordDialogViewModel>();
+        services.AddTransient<DeleteAccountDialogViewModel>();
+        services.AddTransient<PlanViewModel>();
+        services.AddTransient<HelpViewModel>();
+        services.AddTransient<FeedbackDialogViewModel>();
         services.AddTransient<LogsViewModel>();
 
         return services.BuildServiceProvider();

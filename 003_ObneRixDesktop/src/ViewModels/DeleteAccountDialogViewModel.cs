@@ -133,7 +133,7 @@ public class DeleteAccountDialogViewModel : ReactiveObject, IActivatableViewMode
 
                 var response = await apiService.DeleteAccount(request);
                 
-                if (response.IsSuccessStatusCode)
+                if (response.IsSuccessStatusCode && response.Content?.Error?.Code == 0)
                 {
                     // First request succeeded, move to step 2
                     IsStep1 = false;
@@ -141,8 +141,8 @@ public class DeleteAccountDialogViewModel : ReactiveObject, IActivatableViewMode
                 }
                 else
                 {
-                    // A non-success status shows the server's message, translated for the current
-                    // language. The move to step 2 happens only on success.
+                    // A non-success status or error code shows the server's message, translated for
+                    // the current language. The move to step 2 happens only on success.
                     var errorMessage = ServerErrorTranslator.Translate(response.Content?.Error?.Message);
                     await MessageBox.ShowAsync(errorMessage, IxtalioUI.ErrorTitle, MessageBoxIcon.Error);
                 }
