@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
-# Starts the stand-ins (backend API server and VPN service) on local ports, then the program,
-# pointed at the stand-in API server. Under Xvfb when there is no display.
+# Starts the two stand-ins (the backend API server on a local port, the VPN service on its pipe),
+# then the program pointed at the stand-in API server; under Xvfb when there is no display.
+# The stand-ins stop when the program exits.
 set -euo pipefail
 cd "$(dirname "$0")"
 
@@ -10,7 +11,9 @@ APPCAST_VERSION="${APPCAST_VERSION:-1.0.0}"
 dotnet build ObneRix.sln -v q -nologo
 dotnet run --no-build --project stubs/ApiServer -- --port "$API_PORT" --version "$APPCAST_VERSION" &
 API_PID=$!
-trap 'kill $API_PID 2>/dev/null || true' EXIT
+dotnet run --no-build --project stubs/VpnService &
+VPN_PID=$!
+trap 'kill $API_PID $VPN_PID 2>/dev/null || true' EXIT
 
 export OBNERIX_API_SERVER="http://127.0.0.1:$API_PORT"
 if [ -z "${DISPLAY:-}" ]; then
