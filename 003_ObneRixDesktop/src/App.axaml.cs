@@ -8,6 +8,7 @@ using ObneRix.Api;
 using ObneRix.Desktop.Services;
 using ObneRix.Desktop.ViewModels;
 using ObneRix.Desktop.ViewModels.Accounts;
+using ObneRix.Desktop.ViewModels.Rules;
 using ObneRix.Desktop.Views;
 using ObneRix.Network.Api;
 using ObneRix.Services;
@@ -56,7 +57,7 @@ public partial class App : Application
 
     /// <summary>
     /// Logging, the service provider, the language, the stored state, the API server setting, the
-    /// updater and the single-instance pipe server, in that order.
+    /// updater, the single-instance pipe server and the rules' background sync, in that order.
     /// </summary>
     public static void Start()
     {
@@ -73,14 +74,20 @@ public partial class App : Application
 
         var apiClient = Services.GetRequiredService<ApiClient>();
         apiClient.SetApiServer(Environment.GetEnvironmentVariable(ApiServerSetting));
-        Sparkle = new SparkleUpdater(apiClient.GetUpdateUrl());
+        // The running version is the desktop program's, whichever assembly started the process.
+        Sparkle = new SparkleUpdater(apiClient.GetUpdateUrl())
+        {
+            CurrentVersion = typeof(App).Assembly.GetName().Version!.ToString()
+        };
 
         _ = Services.GetRequiredService<SingleInstancePipeManager>().StartPipeServer();
+        Services.GetRequiredService<MyRulesSyncService>().StartBackgroundSync(TimeSpan.FromSeconds(30));
     }
 
     private static void Stop()
     {
         Sparkle?.Dispose();
+        Services.GetRequiredService<MyRulesSyncService>().StopBackgroundSync();
         Log.CloseAndFlush();
     }
 
@@ -96,7 +103,9 @@ public partial class App : Application
 
         services.AddSingleton<SingleInstancePipeManager>();
         services.AddSingleton<WindowMessageListener>();
+        services.AddSingleton<RulesDbService>();
         services.AddSingleton<MyRulesDbService>();
+        services.AddSingleton<MyRulesSyncService>();
 
         services.AddSingleton<MainViewModel>();
         services.AddSingleton<IScreen>(sp => sp.GetRequiredService<MainViewModel>());
@@ -110,7 +119,22 @@ public partial class App : Application
         services.AddSingleton<HomeViewModel>();
         services.AddSingleton<ServerListViewModel>();
         services.AddTransient<AccountSettingsViewModel>();
+        services.AddTransient<ChangePasswordDialogViewModel>();
+        services.AddTransient<BindEmailDialogViewModel>();
+        services.AddTransient<ForgotPasswordDialogViewModel>();
+        services.AddTransient<DeleteAccountDialogViewModel>();
+        services.AddTransient<PlanViewModel>();
+        services.AddTransient<HelpViewModel>();
+        services.AddTransient<FeedbackDialogViewModel>();
         services.AddTransient<LogsViewModel>();
+        services.AddTransient<LogViewerViewModel>();
+        services.AddTransient<AboutViewModel>();
+        services.AddTransient<AppDescriptionViewModel>();
+        services.AddTransient<OpenSourceCreditsViewModel>();
+        services.AddTransient<SettingsViewModel>();
+        services.AddSingleton<RuleListViewModel>();
+        services.AddTransient<RuleSelectionViewModel>();
+        services.AddTransient<RuleEditViewModel>();
 
         return services.BuildServiceProvider();
     }

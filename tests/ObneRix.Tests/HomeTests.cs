@@ -26,8 +26,6 @@ namespace ObneRix.Tests;
 /// </summary>
 public class HomeTests
 {
-    private static readonly Lazy<Task> VpnService = new(() => new StandIn("VpnService").WaitForLine("VPN service stand-in listening"));
-
     private static AppStore Store => App.Services.GetRequiredService<AppStore>();
     private static HomeViewModel Home => App.Services.GetRequiredService<HomeViewModel>();
 
@@ -44,7 +42,6 @@ public class HomeTests
 
     private static async Task Connect()
     {
-        await VpnService.Value;
         await SignIn();
         if (!Home.IsConnected)
             await Home.ToggleConnectionCommand.Execute().ToTask();

@@ -32,9 +32,9 @@ public class MainViewModel : ViewModelBase, IScreen
         typeof(HomeViewModel),
         typeof(ServerListViewModel),
         typeof(AccountSettingsViewModel),
-        typeof(HomeViewModel),
+        typeof(RuleListViewModel),
         typeof(LogsViewModel),
-        typeof(HomeViewModel),
+        typeof(AboutViewModel),
     ];
 
     public RoutingState Router { get; } = new();
