@@ -1,3 +1,4 @@
+using Avalonia.Headless.XUnit;
 using System.Net;
 using System.Text.Json.Nodes;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -7,6 +8,10 @@ using ObneRix.Store;
 
 namespace ObneRix.Tests;
 
+/// <summary>
+/// On the UI thread like the screens' tests: the state store is shared with saves the screens
+/// started, which finish on the UI thread.
+/// </summary>
 public class ApiClientTests
 {
     private static ApiClient NewClient(string server)
@@ -16,7 +21,7 @@ public class ApiClientTests
         return client;
     }
 
-    [Fact]
+    [AvaloniaFact]
     public async Task Login_posts_json_to_the_login_route_and_the_token_of_the_answer_is_saved()
     {
         await AppDataStoreManager.Instance.ClearUserDataAsync();
@@ -35,7 +40,7 @@ public class ApiClientTests
         Assert.Equal("token-from-server", (await AppDataStoreManager.Instance.GetUserStateAsync()).Token);
     }
 
-    [Fact]
+    [AvaloniaFact]
     public async Task A_client_error_is_returned_at_once_without_retrying()
     {
         using var server = new LocalHttpServer(_ => (400, """{"error":{"code":400,"message":"email is empty"}}"""));

@@ -1,11 +1,16 @@
+using Avalonia.Headless.XUnit;
 using ObneRix.Core.Models;
 using ObneRix.Store;
 
 namespace ObneRix.Tests;
 
+/// <summary>
+/// On the UI thread like the screens' tests: the state store is shared with saves the screens
+/// started, which finish on the UI thread.
+/// </summary>
 public class AppDataStoreManagerTests
 {
-    [Fact]
+    [AvaloniaFact]
     public async Task User_and_proxy_state_round_trip_and_a_corrupt_file_reads_as_default()
     {
         var store = AppDataStoreManager.Instance;

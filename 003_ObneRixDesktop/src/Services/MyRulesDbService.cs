@@ -30,7 +30,9 @@ public class MyRulesDbService
     public MyRulesDbService(ILogger<MyRulesDbService> logger)
     {
         _logger = logger;
-        var dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ObneRix");
+        // A folder of its own: signing in clears the files directly in the data folder
+        // (AppStore.ClearAllState), which would delete the database under its open connections.
+        var dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ObneRix", "rules");
         Directory.CreateDirectory(dir);
         _connectionString = $"Data Source={Path.Combine(dir, "my_rules.db")}";
     }
