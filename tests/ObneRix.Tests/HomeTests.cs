@@ -40,11 +40,18 @@ public class HomeTests
         Assert.Equal(FetchError.None, await Home.FetchSession());
     }
 
+    /// <summary>
+    /// Connects anew: a connection an earlier test left open is ended first.
+    /// </summary>
     private static async Task Connect()
     {
         await SignIn();
-        if (!Home.IsConnected)
+        if (Home.IsConnected)
+        {
             await Home.ToggleConnectionCommand.Execute().ToTask();
+            await TestEnvironment.WaitUntil(() => !Home.IsConnected && !Home.IsBusy);
+        }
+        await Home.ToggleConnectionCommand.Execute().ToTask();
         await TestEnvironment.WaitUntil(() => Home.IsConnected);
     }
 

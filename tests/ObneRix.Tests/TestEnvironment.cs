@@ -7,6 +7,9 @@ using ObneRix.Desktop;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 [assembly: Avalonia.Headless.AvaloniaTestApplication(typeof(ObneRix.Tests.TestEnvironment))]
+// One App and one dispatcher for the run, as in the program: its services start once, and work a
+// screen started (a save resuming on the UI thread) is not cut off when a test ends.
+[assembly: Avalonia.Headless.AvaloniaTestIsolation(Avalonia.Headless.AvaloniaTestIsolationLevel.PerAssembly)]
 
 namespace ObneRix.Tests;
 
