@@ -25,16 +25,6 @@ public class AccountSettingsTests
 
     private static T Get<T>() where T : notnull => App.Services.GetRequiredService<T>();
 
-    /// <summary>
-    /// A new account, signed in as the program stores a sign-in.
-    /// </summary>
-    private static async Task<string> SignedIn()
-    {
-        var email = await AccountTests.SignUpThroughApi();
-        await Get<AppStore>().UpdateToken(await Token(email, "secret1"));
-        return email;
-    }
-
     private static async Task<string?> Token(string email, string password) =>
         (await Api.Login(new LoginRequest { Email = email, Password = password })).Content?.Token;
 
@@ -56,7 +46,7 @@ public class AccountSettingsTests
     [AvaloniaFact]
     public async Task Change_password_closes_the_dialog_and_the_new_password_signs_in()
     {
-        var email = await SignedIn();
+        var email = await AccountTests.SignedIn();
         var dialog = Get<ChangePasswordDialogViewModel>();
         bool? closed = null;
         dialog.RequestClose += result => closed = result;
@@ -73,7 +63,7 @@ public class AccountSettingsTests
     [AvaloniaFact]
     public async Task Bind_email_links_the_address_and_it_signs_in()
     {
-        await SignedIn();
+        await AccountTests.SignedIn();
         var bound = AccountTests.NewEmail();
         var dialog = Get<BindEmailDialogViewModel>();
         bool? closed = null;
@@ -90,7 +80,7 @@ public class AccountSettingsTests
     [AvaloniaFact]
     public async Task Delete_account_in_two_steps_with_the_printed_code_then_sign_in_fails()
     {
-        var email = await SignedIn();
+        var email = await AccountTests.SignedIn();
         var dialog = Get<DeleteAccountDialogViewModel>();
         bool? closed = null;
         dialog.RequestClose += result => closed = result;
@@ -136,7 +126,7 @@ public class AccountSettingsTests
     {
         // Signed up first: a sign-up answer's token becomes the stored one.
         var taken = await AccountTests.SignUpThroughApi();
-        var email = await SignedIn();
+        var email = await AccountTests.SignedIn();
 
         var change = Get<ChangePasswordDialogViewModel>();
         foreach (var (current, newPassword, confirm, message) in new[]

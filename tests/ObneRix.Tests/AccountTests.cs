@@ -24,17 +24,32 @@ public class AccountTests
 {
     internal static string NewEmail() => $"u{Guid.NewGuid():N}"[..13] + "@obnerix.example";
 
-    internal static async Task<string> SignUpThroughApi(string password = "secret1")
+    /// <summary>
+    /// A new account made through the API; returns its e-mail and session token.
+    /// </summary>
+    private static async Task<(string Email, string Token)> SignUp()
     {
         var email = NewEmail();
         var response = await App.Services.GetRequiredService<ApiClient>().GetApiService()
-            .Signup(new SignupRequest { Email = email, Password = password });
+            .Signup(new SignupRequest { Email = email, Password = "secret1" });
         Assert.False(string.IsNullOrEmpty(response.Content?.Token));
-        return email;
+        return (email, response.Content!.Token!);
     }
+
+    internal static async Task<string> SignUpThroughApi() => (await SignUp()).Email;
 
     private static Task Register(RegisterViewModel register) =>
         ((ReactiveCommand<Unit, Unit>)register.RegisterCommand).Execute().ToTask();
+
+    /// <summary>
+    /// A new account, signed in as the program stores a sign-in.
+    /// </summary>
+    internal static async Task<string> SignedIn()
+    {
+        var (email, token) = await SignUp();
+        await App.Services.GetRequiredService<AppStore>().UpdateToken(token);
+        return email;
+    }
 
     [AvaloniaFact]
     public async Task Sign_up_creates_the_account_and_opens_home_logged_in()

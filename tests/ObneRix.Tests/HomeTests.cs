@@ -34,9 +34,7 @@ public class HomeTests
     /// </summary>
     private static async Task SignIn()
     {
-        var response = await App.Services.GetRequiredService<ApiClient>().GetApiService()
-            .Signup(new SignupRequest { Email = AccountTests.NewEmail(), Password = "secret1" });
-        await Store.UpdateToken(response.Content!.Token);
+        await AccountTests.SignedIn();
         Assert.Equal(FetchError.None, await Home.FetchSession());
     }
 

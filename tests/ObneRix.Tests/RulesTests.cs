@@ -31,8 +31,7 @@ public class RulesTests
         var sync = Get<MyRulesSyncService>();
         sync.StopBackgroundSync();
         await TestEnvironment.WaitUntil(() => !sync.IsSyncing);
-        var signup = await Api.Signup(new SignupRequest { Email = AccountTests.NewEmail(), Password = "secret1" });
-        await Get<AppStore>().UpdateToken(signup.Content!.Token!);
+        await AccountTests.SignedIn();
         await Get<MyRulesDbService>().ClearAllRulesAsync();
         if (serverRules.Length > 0)
         {

@@ -1,6 +1,5 @@
 using Avalonia.Headless.XUnit;
 using Microsoft.Extensions.DependencyInjection;
-using ObneRix.Api;
 using ObneRix.Desktop;
 using ObneRix.Desktop.ViewModels;
 using ObneRix.Store;
@@ -25,10 +24,7 @@ public class StartTests
         Assert.IsType<LandingViewModel>(loggedOut.Router.GetCurrentViewModel());
         Assert.False(loggedOut.IsMenuVisible);
 
-        var email = await AccountTests.SignUpThroughApi();
-        var login = await App.Services.GetRequiredService<ApiClient>().GetApiService()
-            .Login(new LoginRequest { Email = email, Password = "secret1" });
-        await store.UpdateToken(login.Content!.Token);
+        await AccountTests.SignedIn();
         var main = ActivatorUtilities.CreateInstance<MainViewModel>(App.Services);
         main.Activator.Activate();
 
