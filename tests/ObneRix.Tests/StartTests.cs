@@ -45,5 +45,13 @@ public class StartTests
         Assert.Equal([true, false], main.Breadcrumbs.Select(b => b.IsClickable));
         main.NavigateBreadcrumbCommand.Execute("about").Subscribe();
         Assert.Equal("about", Assert.Single(main.Breadcrumbs).Route);
+
+        // A session the server refuses (403) returns to Landing with the menu hidden, even when
+        // Home then asks for the menu to be updated.
+        await store.UpdateToken("not-a-session");
+        await store.FetchSession();
+        MessageBus.Current.SendMessage("UpdateMenu");
+        await TestEnvironment.WaitUntil(() => main.Router.GetCurrentViewModel() is LandingViewModel);
+        Assert.False(main.IsMenuVisible);
     }
 }

@@ -101,13 +101,8 @@ public class MainViewModel : ViewModelBase, IScreen
 
         Router.CurrentViewModel.Subscribe(OnScreenChanged);
 
-        MessageBus.Current.Listen<string>().Subscribe(message =>
-        {
-            if (message == "NavigateToLanding")
-                Avalonia.Threading.Dispatcher.UIThread.Post(ShowLanding);
-            else if (message == "UpdateMenu")
-                Avalonia.Threading.Dispatcher.UIThread.Post(() => IsMenuVisible = _appStore.UserState.IsLoggedIn);
-        });
+        MessageBus.Current.Listen<string>().Where(message => message == "NavigateToLanding")
+            .Subscribe(_ => Avalonia.Threading.Dispatcher.UIThread.Post(ShowLanding));
 
         LanguageService.Instance.LanguageChanged.Subscribe(_ =>
         {
