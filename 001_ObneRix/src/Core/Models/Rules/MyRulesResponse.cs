@@ -11,23 +11,11 @@ public class MyRulesResponse : BaseResponse
     public List<MyRuleItem>? RuleSet { get; set; }
 }
 
-public class MyRuleItem
+/// <summary>
+/// A chosen rule set: the catalog entry with the outbound its traffic takes and its place in the list.
+/// </summary>
+public class MyRuleItem : RuleSetInfo
 {
-    [JsonPropertyName("id")]
-    public int Id { get; set; }
-
-    [JsonPropertyName("name")]
-    public string Name { get; set; } = string.Empty;
-
-    [JsonPropertyName("img")]
-    public string? Img { get; set; }
-
-    [JsonPropertyName("hash")]
-    public string? Hash { get; set; }
-
-    [JsonPropertyName("url")]
-    public string? Url { get; set; }
-
     [JsonPropertyName("outbound")]
     public string Outbound { get; set; } = string.Empty;
 
