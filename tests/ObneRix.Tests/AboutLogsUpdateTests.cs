@@ -1,4 +1,7 @@
 using System.Reactive.Linq;
+using System.Windows.Input;
+using Avalonia.Controls;
+using Avalonia.LogicalTree;
 using Avalonia.Headless.XUnit;
 using Microsoft.Extensions.DependencyInjection;
 using NetSparkleUpdater;
@@ -25,11 +28,13 @@ public class AboutLogsUpdateTests
     public async Task About_shows_the_version_opens_its_screens_and_seven_quick_taps_open_the_logs()
     {
         var main = App.Services.GetRequiredService<MainViewModel>();
-        var about = App.Services.GetRequiredService<AboutViewModel>();
+        var view = new AboutView();
+        var about = Assert.IsType<AboutViewModel>(view.DataContext);
         Assert.Equal("1.0.0", about.Version);
+        // The app card, the version row and the credits row, each bound to its command.
+        Assert.Equal(new ICommand[] { about.OpenWebsiteCommand, about.CopyVersionCommand, about.OpenSourceCreditsCommand },
+            view.GetLogicalDescendants().OfType<Button>().Select(button => button.Command));
 
-        await about.OpenAppDescriptionCommand.Execute();
-        Assert.IsType<AppDescriptionViewModel>(main.Router.GetCurrentViewModel());
         await about.OpenSourceCreditsCommand.Execute();
         Assert.IsType<OpenSourceCreditsView>(new AppViewLocator().ResolveView(main.Router.GetCurrentViewModel()));
 

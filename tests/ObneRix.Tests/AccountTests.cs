@@ -4,12 +4,14 @@ using System.Reactive.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
+using Avalonia.LogicalTree;
 using Microsoft.Extensions.DependencyInjection;
 using ObneRix.Api;
 using ObneRix.Core.Resx;
 using ObneRix.Desktop;
 using ObneRix.Desktop.ViewModels;
 using ObneRix.Desktop.ViewModels.Accounts;
+using ObneRix.Desktop.Views.Accounts;
 using ObneRix.Store;
 using ReactiveUI;
 using Ursa.Controls;
@@ -89,11 +91,19 @@ public class AccountTests
     }
 
     [AvaloniaFact]
-    public async Task Forgot_password_sends_a_known_email_and_returns_to_landing()
+    public async Task Forgot_password_goes_back_and_sends_a_known_email_and_returns_to_landing()
     {
         var email = await SignUpThroughApi();
         var main = App.Services.GetRequiredService<MainViewModel>();
         var forgot = App.Services.GetRequiredService<ForgotPasswordViewModel>();
+        main.Router.NavigateAndReset.Execute(forgot).Subscribe();
+
+        // The screen's Back button, as its view binds it.
+        var back = new ForgotPasswordView().GetLogicalDescendants().OfType<Button>().First();
+        Assert.NotNull(back.Command);
+        back.Command.Execute(null);
+        Assert.IsType<LandingViewModel>(main.Router.GetCurrentViewModel());
+
         main.Router.NavigateAndReset.Execute(forgot).Subscribe();
         forgot.Email = email;
 
