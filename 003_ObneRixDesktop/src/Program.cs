@@ -44,8 +44,12 @@ internal sealed class Program
     // Initialization code. Don't use any Avalonia, third-party APIs or any
     // SynchronizationContext-reliant code before AppMain is called: things aren't initialized
     // yet and stuff might break.
+    // The entry point stays synchronous: [STAThread] has no effect on an async Main, and the UI
+    // thread needs STA for the clipboard and drag and drop.
     [STAThread]
-    public static async Task Main(string[] args)
+    public static void Main(string[] args) => MainAsync(args).GetAwaiter().GetResult();
+
+    private static async Task MainAsync(string[] args)
     {
         // 添加程序集解析事件处理程序，以解决版本冲突
         AppDomain.CurrentDomain.AssemblyResolve += (sender, resolveArgs) =>
@@ -55,10 +59,9 @@ internal sealed class Program
             // 尝试处理系统集合程序集的版本冲突
             if (requestedName == "System.Collections")
             {
-                // 检查是否已经加载了任何版本的System.Collections或相关程序集
+                // 检查是否已经加载了任何版本的System.Collections
                 var existingAssembly = AppDomain.CurrentDomain.GetAssemblies()
-                    .FirstOrDefault(a => a.GetName().Name == "System.Collections" || 
-                                        a.GetName().Name == "System.Runtime");
+                    .FirstOrDefault(a => a.GetName().Name == "System.Collections");
                 
                 if (existingAssembly != null)
                 {
@@ -97,6 +100,8 @@ internal sealed class Program
                 UseShellExecute = true,
                 Verb = "runas"
             };
+            foreach (var arg in args)
+                processInfo.ArgumentList.Add(arg);
             
             try
             {

@@ -26,6 +26,12 @@ public class AppDataStoreManagerTests
         Assert.Equal("🇯🇵 Tokyo 01", proxy.CurrentNode);
         Assert.Equal(9191, proxy.ClashApiPort);
 
+        // Two field saves at once each keep their field.
+        await store.SaveUserStateAsync(new UserState());
+        await Task.WhenAll(store.SaveLoginStateAsync(true), store.SaveTokenAsync("def"));
+        user = await store.GetUserStateAsync();
+        Assert.Equal((true, "def"), (user.IsLoggedIn, user.Token));
+
         await File.WriteAllTextAsync(TestEnvironment.StateFile("user_state.json"), "{ not json");
         var fallback = await store.GetUserStateAsync();
         Assert.False(fallback.IsLoggedIn);

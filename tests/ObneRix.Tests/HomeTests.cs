@@ -7,6 +7,7 @@ using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Media;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
 using ObneRix.Api;
 using ObneRix.Business.Models;
 using ObneRix.Core.Resx;
@@ -14,6 +15,7 @@ using ObneRix.Desktop;
 using ObneRix.Desktop.Converts;
 using ObneRix.Desktop.ViewModels;
 using ObneRix.Desktop.Views;
+using ObneRix.Network.Api;
 using ObneRix.Store;
 using ReactiveUI;
 
@@ -156,5 +158,29 @@ public class HomeTests
         Assert.Equal([ServerListViewModel.AutoRegion, ServerListViewModel.AllRegion], list.RegionGroups.Select(r => r.Region));
         Assert.Equal(5, list.RegionGroups[1].Countries.Count);
         await list.ToggleViewCommand.Execute().ToTask();
+    }
+
+    [AvaloniaFact]
+    public async Task A_node_listed_by_two_selectors_is_listed_once()
+    {
+        await SignIn();
+        const string session = """
+        {"error":{"code":0,"message":"ok"},"session":{"user":{"email":"a@b.example","support_region":["Auto"]},"region":"auto",
+          "profile":{"outbounds":[
+            {"type":"selector","tag":"Manual","outbounds":["🇯🇵 Tokyo 01","🇺🇸 New York 01"]},
+            {"type":"selector","tag":"Japan","outbounds":["🇯🇵 Tokyo 01"]},
+            {"type":"vmess","tag":"🇯🇵 Tokyo 01","server":"127.0.0.1","server_port":1},
+            {"type":"vmess","tag":"🇺🇸 New York 01","server":"127.0.0.1","server_port":2}]}}}
+        """;
+        using var server = new LocalHttpServer(_ => (200, session));
+        var api = new ApiClient(NullLogger<ApiClient>.Instance, NullLoggerFactory.Instance, new RestServiceFactory());
+        api.SetApiServer(server.Url);
+        var store = new AppStore(api, NullLoggerFactory.Instance);
+        // The program's clash API port, so this store points the shared clash API client nowhere else.
+        await store.UpdateClashApiPort(Store.ClashApiPort);
+
+        Assert.Equal(FetchError.None, await store.FetchSession());
+
+        Assert.Equal(["🇯🇵 Tokyo 01", "🇺🇸 New York 01"], store.GroupItems.Keys);
     }
 }

@@ -1,12 +1,15 @@
 using System.Reactive.Linq;
 using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
 using Microsoft.Extensions.DependencyInjection;
 using ObneRix.Api;
 using ObneRix.Core.Models.Rules;
+using ObneRix.Core.Resx;
 using ObneRix.Desktop;
 using ObneRix.Desktop.Services;
 using ObneRix.Desktop.ViewModels;
 using ObneRix.Desktop.ViewModels.Rules;
+using ObneRix.Services;
 using ObneRix.Store;
 using ReactiveUI;
 using Ursa.Controls;
@@ -99,13 +102,60 @@ public class RulesTests
         await list.RefreshCommand.Execute();
         await TestEnvironment.WaitUntil(() => list.Rules.Select(r => r.Id).SequenceEqual([1001, 1002, 2001]));
 
-        list.MoveRule(2, 0);
-        await ServerRulesWhen(rules => rules.Select(r => r.Id).SequenceEqual([2001, 1001, 1002]));
+        // A move while the search hides a rule: the hidden rule keeps its place and its own order.
+        list.SearchText = IxtalioUI.RuleEditDirect;
+        await TestEnvironment.WaitUntil(() => list.Rules.Select(r => r.Id).SequenceEqual([1001, 2001]));
+        list.MoveRule(1, 0);
+        await ServerRulesWhen(rules => rules.Select(r => (r.Id, r.DisplayOrder)).SequenceEqual([(2001, 1), (1001, 2), (1002, 3)]));
+        list.SearchText = "";
+        await TestEnvironment.WaitUntil(() => list.Rules.Select(r => r.Id).SequenceEqual([2001, 1001, 1002]));
 
+        list.MoveRule(2, 0);
+        await ServerRulesWhen(rules => rules.Select(r => r.Id).SequenceEqual([1002, 2001, 1001]));
+
+        var sync = Get<MyRulesSyncService>();
+        var db = Get<MyRulesDbService>();
+        await TestEnvironment.WaitUntil(() => !sync.IsSyncing);
         Assert.True(await list.DeleteRuleAsync(1001));
-        await ServerRulesWhen(rules => rules.Select(r => r.Id).SequenceEqual([2001, 1002]));
-        await TestEnvironment.WaitUntil(() => !Get<MyRulesSyncService>().IsSyncing);
-        Assert.Empty(await Get<MyRulesDbService>().GetPendingSyncRulesAsync());
+        await ServerRulesWhen(rules => rules.Select(r => r.Id).SequenceEqual([1002, 2001]));
+        await TestEnvironment.WaitUntil(() => !sync.IsSyncing);
+        Assert.Empty(await db.GetPendingSyncRulesAsync());
+
+        // A rule deleted while the sync sends an earlier delete waits for the next sync.
+        Assert.True(await list.DeleteRuleAsync(2001));
+        Assert.True(await db.DeleteRuleAsync(1002));
+        await TestEnvironment.WaitUntil(() => !sync.IsSyncing);
+        Assert.Equal([1002], (await db.GetPendingSyncRulesAsync()).Select(r => r.ServerId));
+        await sync.TriggerSyncAsync();
+        Assert.Empty(await db.GetPendingSyncRulesAsync());
+        await ServerRulesWhen(rules => rules.Count == 0);
+    }
+
+    [AvaloniaFact]
+    public async Task The_list_changes_on_the_UI_thread_after_a_search_a_sync_and_a_language_change()
+    {
+        await LogIn((1001, "direct"), (1002, "reject"));
+        var list = Get<RuleListViewModel>();
+        await list.RefreshCommand.Execute();
+        await TestEnvironment.WaitUntil(() => list.Rules.Count == 2);
+        int changes = 0, offThread = 0;
+        list.Rules.CollectionChanged += (_, _) =>
+        {
+            Interlocked.Increment(ref changes);
+            if (!Dispatcher.UIThread.CheckAccess())
+                Interlocked.Increment(ref offThread);
+        };
+
+        list.SearchText = "youtube";
+        await TestEnvironment.WaitUntil(() => list.Rules.Count == 1);
+        // A reload shows every rule again.
+        Get<MyRulesSyncService>().NotifyRulesChanged();
+        await TestEnvironment.WaitUntil(() => list.Rules.Count == 2);
+        var before = changes;
+        LanguageService.Instance.ChangeLanguage(LanguageService.Instance.CurrentLanguageCode);
+        await TestEnvironment.WaitUntil(() => changes >= before + 3);
+
+        Assert.Equal(0, offThread);
     }
 
     [AvaloniaFact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Reactive.Disposables;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
@@ -57,6 +58,13 @@ public class AppDataStoreManager : IDisposable
     private readonly SemaphoreSlim _userStateLock;
     private readonly SemaphoreSlim _settingsStateLock;
     private readonly SemaphoreSlim _profileLock;
+    /// <summary>
+    /// Held across a field save's read, change and write of its file, so two field saves never
+    /// start from the same old state; the save lock inside guards the write alone.
+    /// </summary>
+    private readonly SemaphoreSlim _proxyStateUpdateLock = new(1, 1);
+    private readonly SemaphoreSlim _userStateUpdateLock = new(1, 1);
+    private readonly SemaphoreSlim _settingsStateUpdateLock = new(1, 1);
 
     public AppDataStoreManager()
     {
@@ -221,6 +229,7 @@ public class AppDataStoreManager : IDisposable
     /// </summary>
     public async Task SaveLoginStateAsync(bool isLoggedIn)
     {
+        using var _ = await EnterAsync(_userStateUpdateLock);
         var state = await GetUserStateAsync();
         state.IsLoggedIn = isLoggedIn;
         await SaveUserStateAsync(state);
@@ -228,6 +237,7 @@ public class AppDataStoreManager : IDisposable
 
     public async Task SaveTokenAsync(string token)
     {
+        using var _ = await EnterAsync(_userStateUpdateLock);
         var state = await GetUserStateAsync();
         state.Token = token;
         await SaveUserStateAsync(state);
@@ -239,6 +249,7 @@ public class AppDataStoreManager : IDisposable
     /// </summary>
     public async Task SaveUserInfoAsync(UserState userInfo)
     {
+        using var _ = await EnterAsync(_userStateUpdateLock);
         await SaveUserStateAsync(userInfo);
     }
 
@@ -322,6 +333,7 @@ public class AppDataStoreManager : IDisposable
 
     public async Task SaveThemeModeAsync(string themeMode)
     {
+        using var _ = await EnterAsync(_settingsStateUpdateLock);
         var state = await GetSettingsStateAsync();
         state.ThemeMode = themeMode;
         await SaveSettingsStateAsync(state);
@@ -329,6 +341,7 @@ public class AppDataStoreManager : IDisposable
 
     public async Task SaveLaunchAtLoginAsync(bool launchAtLogin)
     {
+        using var _ = await EnterAsync(_settingsStateUpdateLock);
         var state = await GetSettingsStateAsync();
         state.LaunchAtLogin = launchAtLogin;
         await SaveSettingsStateAsync(state);
@@ -336,6 +349,7 @@ public class AppDataStoreManager : IDisposable
 
     public async Task SaveLanguageAsync(string language)
     {
+        using var _ = await EnterAsync(_settingsStateUpdateLock);
         var state = await GetSettingsStateAsync();
         state.Language = language;
         await SaveSettingsStateAsync(state);
@@ -343,6 +357,7 @@ public class AppDataStoreManager : IDisposable
 
     public async Task SaveNotificationsEnabledAsync(bool enabled)
     {
+        using var _ = await EnterAsync(_settingsStateUpdateLock);
         var state = await GetSettingsStateAsync();
         state.NotificationsEnabled = enabled;
         await SaveSettingsStateAsync(state);
@@ -350,6 +365,7 @@ public class AppDataStoreManager : IDisposable
 
     public async Task SaveSystemRegionAsync(string region)
     {
+        using var _ = await EnterAsync(_settingsStateUpdateLock);
         var state = await GetSettingsStateAsync();
         // A null region is stored as an empty string, not left out of the JSON.
         state.Region = region ?? string.Empty;
@@ -358,6 +374,7 @@ public class AppDataStoreManager : IDisposable
 
     public async Task SaveUpdatedAtAsync(long updatedAt)
     {
+        using var _ = await EnterAsync(_settingsStateUpdateLock);
         var state = await GetSettingsStateAsync();
         state.UpdateAt = updatedAt;
         await SaveSettingsStateAsync(state);
@@ -365,6 +382,7 @@ public class AppDataStoreManager : IDisposable
 
     public async Task SaveCheckUpdatedAtAsync(long checkUpdateAt)
     {
+        using var _ = await EnterAsync(_settingsStateUpdateLock);
         var state = await GetSettingsStateAsync();
         state.CheckUpdateAt = checkUpdateAt;
         await SaveSettingsStateAsync(state);
@@ -457,6 +475,7 @@ public class AppDataStoreManager : IDisposable
 
     public async Task SaveCurrentNodeAsync(string currentNode)
     {
+        using var _ = await EnterAsync(_proxyStateUpdateLock);
         var state = await GetProxyStateAsync();
         state.CurrentNode = currentNode;
         await SaveProxyStateAsync(state);
@@ -464,6 +483,7 @@ public class AppDataStoreManager : IDisposable
 
     public async Task SaveProxyModeAsync(string proxyMode)
     {
+        using var _ = await EnterAsync(_proxyStateUpdateLock);
         var state = await GetProxyStateAsync();
         state.ProxyMode = proxyMode;
         await SaveProxyStateAsync(state);
@@ -480,6 +500,7 @@ public class AppDataStoreManager : IDisposable
     /// </summary>
     public async Task SaveClashApiPortAsync(int port)
     {
+        using var _ = await EnterAsync(_proxyStateUpdateLock);
         var state = await GetProxyStateAsync();
         state.ClashApiPort = port;
         await SaveProxyStateAsync(state);
@@ -493,6 +514,7 @@ public class AppDataStoreManager : IDisposable
 
     public async Task SaveCurrentGroupAsync(string currentGroup)
     {
+        using var _ = await EnterAsync(_proxyStateUpdateLock);
         var state = await GetProxyStateAsync();
         state.CurrentGroup = currentGroup;
         await SaveProxyStateAsync(state);
@@ -500,6 +522,15 @@ public class AppDataStoreManager : IDisposable
 
     #endregion
 
+
+    /// <summary>
+    /// Waits for the gate and returns a handle that releases it.
+    /// </summary>
+    private static async Task<IDisposable> EnterAsync(SemaphoreSlim gate)
+    {
+        await gate.WaitAsync();
+        return Disposable.Create(() => gate.Release());
+    }
 
     #region Clear Methods
 
@@ -555,7 +586,7 @@ public class AppDataStoreManager : IDisposable
     #endregion
 
     /// <summary>
-    /// Frees the four semaphores. Any save that waits on them after this point fails.
+    /// Frees the semaphores. Any save that waits on them after this point fails.
     /// </summary>
     public void Dispose()
     {
@@ -563,5 +594,8 @@ public class AppDataStoreManager : IDisposable
         _userStateLock?.Dispose();
         _settingsStateLock?.Dispose();
         _profileLock?.Dispose();
+        _proxyStateUpdateLock.Dispose();
+        _userStateUpdateLock.Dispose();
+        _settingsStateUpdateLock.Dispose();
     }
 }

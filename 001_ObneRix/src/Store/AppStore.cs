@@ -625,9 +625,8 @@ namespace ObneRix.Store
                     if (sessionInfo != null)
                     {
                         _logger.LogDebug("Session fetched successfully");
-                        // UpdateUserInfo is not awaited, so saving the user info can still be
-                        // running when the profile work below starts.
-                        UpdateUserInfo(sessionInfo.User, sessionInfo.Region ?? "");
+                        // Awaited, so a failure to update or save the user info fails the fetch.
+                        await UpdateUserInfo(sessionInfo.User, sessionInfo.Region ?? "");
                         NodeTranslate = sessionInfo.NodeTranslate;
                         SupportRegion = sessionInfo.User?.SupportRegion;
 
@@ -674,8 +673,10 @@ namespace ObneRix.Store
 
                                         if (serverList.Count > 0 && groupNodes.Count > 0)
                                         {
+                                            // A tag listed by two selectors is kept once.
                                             var filteredGroupItems = groupNodes
                                                 .Where(tag => serverList.TryGetValue(tag, out _))
+                                                .Distinct()
                                                 .ToDictionary(tag => tag, tag => serverList[tag]);
 
                                             if (filteredGroupItems.Count > 0)

@@ -212,10 +212,14 @@ public class MyRulesDbService
             ("@synced", (int)SyncStatus.Synced), ("@id", serverId), ("@deleted", (int)SyncStatus.PendingDelete));
 
     /// <summary>
-    /// Removes the rules the server has deleted.
+    /// Removes the given rules, which the server has deleted, where they are still pending delete.
     /// </summary>
-    public Task PurgeDeletedRulesAsync() =>
-        ExecuteAsync("DELETE FROM my_rules WHERE sync_status = @deleted", ("@deleted", (int)SyncStatus.PendingDelete));
+    public async Task PurgeDeletedRulesAsync(IEnumerable<int> serverIds)
+    {
+        foreach (var serverId in serverIds)
+            await ExecuteAsync("DELETE FROM my_rules WHERE server_id = @id AND sync_status = @deleted",
+                ("@id", serverId), ("@deleted", (int)SyncStatus.PendingDelete));
+    }
 
     /// <summary>
     /// Empties the store, e.g. when the user logs out.

@@ -232,12 +232,12 @@ public class MyRulesSyncService : IDisposable
                     };
                     var response = await _apiService.deleteRules(deleteRequest);
                     
-                    // On success the purge is not limited to the ids just sent, so it acts on
-                    // whatever the database marks as deleted at that moment.
+                    // On success only the ids just sent are purged; a rule deleted meanwhile
+                    // stays pending for the next sync.
                     if (response?.Content?.Ok == true)
                     {
                         // 标记为已处理
-                        await _dbService.PurgeDeletedRulesAsync();
+                        await _dbService.PurgeDeletedRulesAsync(deleteRequest.Rules);
                         _logger.LogInformation($"批量删除同步成功: {deleteRules.Count} 条");
                     }
                     else

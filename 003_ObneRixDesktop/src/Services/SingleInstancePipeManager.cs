@@ -119,17 +119,17 @@ public class SingleInstancePipeManager : IAsyncDisposable
                             break;
                         case "SHOW":
                             // 显示现有窗口
-                            ShowCurrentWindow();
+                            Dispatcher.UIThread.InvokeAsync(ShowCurrentWindow);
                             break;
 
                         case "MINIMIZE":
                             // 最小化现有窗口
-                            MinimizeCurrentWindow();
+                            Dispatcher.UIThread.InvokeAsync(MinimizeCurrentWindow);
                             break;
 
                         case "RESTORE":
                             // 恢复现有窗口
-                            RestoreCurrentWindow();
+                            Dispatcher.UIThread.InvokeAsync(RestoreCurrentWindow);
                             break;
                     }
                 }

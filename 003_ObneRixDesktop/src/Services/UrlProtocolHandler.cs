@@ -38,7 +38,7 @@ public class UrlProtocolHandler
             }
 
             // Проверяем, запущен ли уже экземпляр
-            var existingProcess = GetExistingProcess();
+            using var existingProcess = GetExistingProcess();
             if (existingProcess != null)
             {
                 // If the pipe connection fails, the exception propagates, so the other window is
@@ -64,22 +64,26 @@ public class UrlProtocolHandler
     }
 
     /// <summary>
-    /// Returns the first other process with this process's name, or null when this is the only one.
+    /// Returns the first other process with this process's name, or null when this is the only one;
+    /// the other process objects are disposed, and the caller disposes the one returned.
     /// </summary>
     private Process? GetExistingProcess()
     {
-        var currentProcess = Process.GetCurrentProcess();
+        using var currentProcess = Process.GetCurrentProcess();
         var processes = Process.GetProcessesByName(currentProcess.ProcessName);
+        Process? existing = null;
         
         foreach (var process in processes)
         {
-            if (process.Id != currentProcess.Id)
+            if (existing == null && process.Id != currentProcess.Id)
             {
-                return process;
+                existing = process;
+                continue;
             }
+            process.Dispose();
         }
         
-        return null;
+        return existing;
     }
 
     private async Task SendParametersToExistingInstanceAsync(string url)

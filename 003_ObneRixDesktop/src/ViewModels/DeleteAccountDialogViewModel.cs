@@ -1,5 +1,6 @@
 using System;
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using ObneRix.Api;
 using ObneRix.Core.Common;
@@ -92,8 +93,9 @@ public class DeleteAccountDialogViewModel : ReactiveObject, IActivatableViewMode
         _appStore = appStore;
 
         // The text properties read the resource class on each get. Bindings only refresh when a
-        // change is raised for each one, so a new text property needs a line here too.
-        LanguageService.Instance.LanguageChanged
+        // change is raised for each one, so a new text property needs a line here too. The
+        // subscription lasts while the dialog is open.
+        this.WhenActivated(disposables => LanguageService.Instance.LanguageChanged
             .Subscribe(_ =>
             {
                 // Trigger property changes for all localized properties
@@ -108,7 +110,8 @@ public class DeleteAccountDialogViewModel : ReactiveObject, IActivatableViewMode
                 this.RaisePropertyChanged(nameof(NextStepText));
                 this.RaisePropertyChanged(nameof(DeleteText));
                 this.RaisePropertyChanged(nameof(BackText));
-            });
+            })
+            .DisposeWith(disposables));
 
         // Step 1 validation: password required
         CanProceedToStep2 = this.WhenAnyValue(x => x.Password)

@@ -87,7 +87,7 @@ public partial class AccountSettingsView : ReactiveUserControl<AccountSettingsVi
             }
             if (appStore.UserState.IsOauth)
             {
-                var url = $"https://api.vpn-service.example/account/delete?token={appStore.UserState.Token}";
+                var url = $"https://api.vpn-service.example/account/delete?token={Uri.EscapeDataString(appStore.UserState.Token)}";
                 Utils.OpenUrl(url);
                 return;
             }

@@ -27,7 +27,7 @@ public partial class MainView : UserControl, IViewFor<MainViewModel>
         {
             if (ViewModel != null)
             {
-                ViewModel.Activator.Activate();
+                disposables(ViewModel.Activator.Activate());
             }
         });
     }

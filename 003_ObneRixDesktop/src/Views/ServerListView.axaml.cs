@@ -40,7 +40,7 @@ public partial class ServerListView : UserControl, IViewFor<ServerListViewModel>
     }
 
     public static readonly AvaloniaProperty ViewModelProperty =
-        AvaloniaProperty.Register<HomeView, ServerListViewModel>(nameof(ViewModel));
+        AvaloniaProperty.Register<ServerListView, ServerListViewModel>(nameof(ViewModel));
 
     public ServerListViewModel ViewModel
     {

@@ -77,7 +77,7 @@ public class ServiceUtils
 
         // sc.exe syntax needs the space after "binPath=" and "start=".
         var arguments = $" create {serviceName} {servicePath} {startType}";
-        var scProcess = new Process
+        using var scProcess = new Process
         {
             StartInfo = new ProcessStartInfo
             {
@@ -138,7 +138,7 @@ public class ServiceUtils
         }
 
         var arguments = $" delete {serviceName}";
-        var scProcess = new Process
+        using var scProcess = new Process
         {
             StartInfo = new ProcessStartInfo
             {

@@ -66,7 +66,8 @@ public class ForgotPasswordViewModel : ViewModelBase, IRoutableViewModel, IDispo
         _apiClient = apiClient;
 
         GoBackCommand = ReactiveCommand.Create(ExecuteGoBack);
-        ContinueCommand = ReactiveCommand.Create(ExecuteContinue);
+        // Disabled while a request runs, so a second press sends no second request.
+        ContinueCommand = ReactiveCommand.Create(ExecuteContinue, this.WhenAnyValue(x => x.IsLoading, loading => !loading));
     }
 
     private void ExecuteGoBack()

@@ -3,6 +3,7 @@ using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Resources;
+using Avalonia.Threading;
 using ObneRix.Business.Models;
 using ObneRix.Core.Resx;
 using ObneRix.Desktop.Services;
@@ -62,8 +63,9 @@ public static class RuleNameLocalizer
 }
 
 /// <summary>
-/// Rules is the visible, possibly filtered list; _allRules holds every loaded rule, and reorder,
-/// delete and edit-mode snapshots all work on Rules.
+/// Rules is the visible, possibly filtered list; _allRules holds every loaded rule. Delete and
+/// edit-mode snapshots work on Rules; a reorder moves the rule in both lists and renumbers
+/// _allRules.
 /// </summary>
 public class RuleListViewModel : ViewModelBase, IRoutableViewModel, IDisposable
 {
@@ -182,6 +184,7 @@ public class RuleListViewModel : ViewModelBase, IRoutableViewModel, IDisposable
         this
             .WhenAnyValue(x => x.SearchText)
             .Throttle(TimeSpan.FromMilliseconds(300))
+            .ObserveOn(RxApp.MainThreadScheduler)
             .Subscribe(_ => FilterRules())
             .DisposeWith(_disposables);
         
@@ -195,8 +198,8 @@ public class RuleListViewModel : ViewModelBase, IRoutableViewModel, IDisposable
         LanguageService.Instance.LanguageChanged.Subscribe(culture =>
         {
             _logger.LogInformation("语言已更改为 {Culture}，刷新规则列表", culture.Name);
-            // 使用 Task.Run 避免在 UI 线程上直接执行异步操作导致阻塞
-            Task.Run(async () =>
+            // The reload runs on the UI thread, which owns the bound lists.
+            Dispatcher.UIThread.InvokeAsync(async () =>
             {
                 try
                 {
@@ -245,8 +248,8 @@ public class RuleListViewModel : ViewModelBase, IRoutableViewModel, IDisposable
     private void OnRulesChanged(object? sender, EventArgs e)
     {
         _logger.LogInformation("规则已变更，刷新列表");
-        // 使用 Task.Run 避免在 UI 线程上直接执行异步操作导致阻塞
-        Task.Run(async () =>
+        // The reload runs on the UI thread, which owns the bound lists.
+        Dispatcher.UIThread.InvokeAsync(async () =>
         {
             try
             {
@@ -535,6 +538,9 @@ public class RuleListViewModel : ViewModelBase, IRoutableViewModel, IDisposable
             // Remove then insert: newIndex is the final position after removal, e.g. moving index
             // 0 to 2 in [A,B,C] gives [B,C,A].
             var moveItem = Rules[oldIndex];
+            // The full list takes the same move, to the place of the rule now at newIndex, so
+            // clearing the search keeps it.
+            _allRules.Move(_allRules.IndexOf(moveItem), _allRules.IndexOf(Rules[newIndex]));
             
             // 从原位置移除
             Rules.RemoveAt(oldIndex);
@@ -573,11 +579,11 @@ public class RuleListViewModel : ViewModelBase, IRoutableViewModel, IDisposable
 
                 // 构建新的顺序列表
                 var orders = new List<(int ruleId, int newOrder)>();
-                for (int i = 0; i < Rules.Count; i++)
+                for (int i = 0; i < _allRules.Count; i++)
                 {
-                    var rule = Rules[i];
-                    // Orders are renumbered densely from 1 across the visible Rules, e.g. [B,C,A]
-                    // gives B=1, C=2, A=3.
+                    var rule = _allRules[i];
+                    // Orders are renumbered densely from 1 across all rules, hidden ones included,
+                    // e.g. [B,C,A] gives B=1, C=2, A=3.
                     orders.Add((rule.Id, i + 1)); // displayOrder 从 1 开始
                     rule.DisplayOrder = i + 1;
                 }

@@ -46,7 +46,7 @@ namespace ObneRix.Desktop.Views.Rules
             {
                 if (ViewModel != null)
                 {
-                    ViewModel.WhenAnyValue(x => x.OutboundType).Subscribe(UpdateCheckIcons);
+                    disposables(ViewModel.WhenAnyValue(x => x.OutboundType).Subscribe(UpdateCheckIcons));
                     UpdateCheckIcons(ViewModel.OutboundType);
                 }
             });

@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Disposables;
 using Avalonia.Controls;
 using Avalonia.Data;
 using Avalonia.Interactivity;
@@ -40,6 +41,7 @@ public partial class RuleSelectionView : UserControl, IViewFor<RuleSelectionView
             if (scrollViewer != null)
             {
                 scrollViewer.ScrollChanged += OnScrollChanged;
+                d(Disposable.Create(() => scrollViewer.ScrollChanged -= OnScrollChanged));
             }
         });
     }
