@@ -121,14 +121,19 @@ public class RulesTests
         await TestEnvironment.WaitUntil(() => !sync.IsSyncing);
         Assert.Empty(await db.GetPendingSyncRulesAsync());
 
-        // A rule deleted while the sync sends an earlier delete waits for the next sync.
+        // A rule deleted or changed while the sync sends an earlier change waits for the next sync.
         Assert.True(await list.DeleteRuleAsync(2001));
         Assert.True(await db.DeleteRuleAsync(1002));
         await TestEnvironment.WaitUntil(() => !sync.IsSyncing);
         Assert.Equal([1002], (await db.GetPendingSyncRulesAsync()).Select(r => r.ServerId));
         await sync.TriggerSyncAsync();
         Assert.Empty(await db.GetPendingSyncRulesAsync());
-        await ServerRulesWhen(rules => rules.Count == 0);
+        await db.AddRuleAsync(1005, "geosite-telegram", null, "direct", 1);
+        var adding = sync.TriggerSyncAsync();
+        Assert.True(await db.UpdateRuleAsync(1005, "reject"));
+        await adding;
+        await sync.TriggerSyncAsync();
+        Assert.Equal((1005, "reject"), (await ServerRulesWhen(rules => rules.Count == 1)).Select(r => (r.Id, r.Outbound)).Single());
     }
 
     [AvaloniaFact]

@@ -204,12 +204,14 @@ public class MyRulesDbService
     }
 
     /// <summary>
-    /// Marks an added or changed rule as accepted by the server; a rule deleted meanwhile stays
-    /// pending delete.
+    /// Marks an added or changed rule as accepted by the server, as it was sent; a rule deleted or
+    /// changed meanwhile stays pending.
     /// </summary>
-    public Task MarkAsSyncedAsync(int serverId) =>
-        ExecuteAsync("UPDATE my_rules SET sync_status = @synced WHERE server_id = @id AND sync_status <> @deleted",
-            ("@synced", (int)SyncStatus.Synced), ("@id", serverId), ("@deleted", (int)SyncStatus.PendingDelete));
+    public Task MarkAsSyncedAsync(int serverId, string outbound, int displayOrder) =>
+        ExecuteAsync(@"UPDATE my_rules SET sync_status = @synced WHERE server_id = @id AND sync_status <> @deleted
+                AND outbound = @outbound AND display_order = @order",
+            ("@synced", (int)SyncStatus.Synced), ("@id", serverId), ("@deleted", (int)SyncStatus.PendingDelete),
+            ("@outbound", outbound), ("@order", displayOrder));
 
     /// <summary>
     /// Removes the given rules, which the server has deleted, where they are still pending delete.

@@ -199,7 +199,7 @@ public class MyRulesSyncService : IDisposable
                         // 批量更新成功，同步本地状态
                         foreach (var rule in addUpdateRules)
                         {
-                            await _dbService.MarkAsSyncedAsync(rule.ServerId);
+                            await _dbService.MarkAsSyncedAsync(rule.ServerId, rule.Outbound, rule.DisplayOrder);
                         }
                         _logger.LogInformation($"批量添加/更新同步成功: {addUpdateRules.Count} 条");
                     }
