@@ -38,7 +38,7 @@ namespace ObneRix.Store
         private const string _templateNameFormat = "windows.{0}.{1}.json";
 
         private Dictionary<string, string> _nodeTranslate = [];
-        public List<string> _supportRegion = [];
+        private List<string> _supportRegion = [];
         private int _clashApiPort;
 
         public AppStore(ApiClient apiClient, ILoggerFactory loggerFactory)
@@ -379,7 +379,7 @@ namespace ObneRix.Store
         /// </summary>
         public async Task ProxiesDelayTest(bool blAll = true)
         {
-            var list = GroupItems.Values.Select(item => item.ToClashProxyMode()).ToList();
+            var list = GroupItems.Values.Select(item => item.ToClashProxyModel()).ToList();
             ClashApiHandler.Instance.ClashProxiesDelayTest(blAll, list, (ClashProxyModel item, string result) =>
             {
                 if (item == null || StringEx.IsNullOrEmpty(result))
@@ -447,8 +447,7 @@ namespace ObneRix.Store
                         {
                             if (node != null)
                             {
-                                string nodeStr = node.ToString();
-                                groupNode.Add(nodeStr);
+                                groupNode.Add(node.ToString());
                             }
                         }
                     }
@@ -532,10 +531,10 @@ namespace ObneRix.Store
         /// </summary>
         private async Task<string> SaveProfile(string content)
         {
-            string tempDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ObneRix");
-            Directory.CreateDirectory(tempDir);
+            string appDataDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ObneRix");
+            Directory.CreateDirectory(appDataDir);
             var userSid = ApiClient.GetWindowsUserSid();
-            string filePath = Path.Combine(tempDir, $"{userSid}.json");
+            string filePath = Path.Combine(appDataDir, $"{userSid}.json");
             
             // Write file asynchronously
             await Task.Run(() => File.WriteAllText(filePath, content));
@@ -587,20 +586,20 @@ namespace ObneRix.Store
 
             try
             {
-                string _region = GetSystemRegion();
-                _logger.LogDebug("Fetching session for region: {Region}", _region);
+                string region = GetSystemRegion();
+                _logger.LogDebug("Fetching session for region: {Region}", region);
                 UpdateTemplateName();
 
                 ApiResponse<SessionInfoResponse> response;
                 try
                 {
-                    response = await _apiClient.GetApiService().GetSession(_region, TemplateName);
+                    response = await _apiClient.GetApiService().GetSession(region, TemplateName);
 
                     // Fallback to auto region if server returns 500 for non-auto region
-                    if (!string.IsNullOrEmpty(_region) && !_region.Equals("auto", StringComparison.OrdinalIgnoreCase)
+                    if (!string.IsNullOrEmpty(region) && !region.Equals("auto", StringComparison.OrdinalIgnoreCase)
                         && (int?)response?.StatusCode >= 500)
                     {
-                        _logger.LogWarning("Region {Region} returned 500, fallback to auto", _region);
+                        _logger.LogWarning("Region {Region} returned 500, fallback to auto", region);
                         string fallbackTemplateName = string.Format(_templateNameFormat, CoreVersion, "auto");
                         response = await _apiClient.GetApiService().GetSession(null, fallbackTemplateName);
                     }

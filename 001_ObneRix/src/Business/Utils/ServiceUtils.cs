@@ -48,7 +48,7 @@ public class ServiceUtils
     /// Registers the executable as an auto-start service through an elevated sc.exe. executePath is
     /// relative to the app base directory.
     /// </summary>
-    public static async Task<bool> InstallService(string serviceId, string executePath)
+    public static async Task<bool> InstallService(string serviceName, string executePath)
     {
         if (!IsWindowsPlatform())
         {
@@ -56,7 +56,6 @@ public class ServiceUtils
             return false;
         }
 
-        var serviceName = serviceId;
         var execPath = Path.Combine(AppContext.BaseDirectory, executePath);
         if (!File.Exists(execPath))
         {
@@ -71,9 +70,8 @@ public class ServiceUtils
         }
 
         Log.Information("Installing service: {ServiceName}", serviceName);
-        var errorStartType = "auto";
         var servicePath = $"binPath= \"{execPath}\"";
-        var startType = $"start= {errorStartType}";
+        var startType = "start= auto";
 
         // sc.exe syntax needs the space after "binPath=" and "start=".
         var arguments = $" create {serviceName} {servicePath} {startType}";

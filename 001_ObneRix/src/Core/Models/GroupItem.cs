@@ -12,7 +12,7 @@ public class GroupItem
     public long UrlTestTime { get; set; }
     public int UrlTestDelay { get; set; }
 
-    public ClashProxyModel ToClashProxyMode()
+    public ClashProxyModel ToClashProxyModel()
     {
         return new ClashProxyModel { Name = Tag, Type = Type };
     }
