@@ -110,19 +110,19 @@ public class RulesDbService
                     ORDER BY displayOrder, id
                     LIMIT @limit OFFSET @offset";
 
-            await using (var countCommand = connection.CreateCommand())
+            await using (var pageCommand = connection.CreateCommand())
             {
-                countCommand.CommandText = sql;
-                countCommand.Parameters.AddWithValue("@category", category);
-                countCommand.Parameters.AddWithValue("@limit", pageSize);
-                countCommand.Parameters.AddWithValue("@offset", offset);
+                pageCommand.CommandText = sql;
+                pageCommand.Parameters.AddWithValue("@category", category);
+                pageCommand.Parameters.AddWithValue("@limit", pageSize);
+                pageCommand.Parameters.AddWithValue("@offset", offset);
                 
                 if (!string.IsNullOrWhiteSpace(keyword))
                 {
-                    countCommand.Parameters.AddWithValue("@keyword", $"%{keyword}%");
+                    pageCommand.Parameters.AddWithValue("@keyword", $"%{keyword}%");
                 }
 
-                await using var reader = await countCommand.ExecuteReaderAsync();
+                await using var reader = await pageCommand.ExecuteReaderAsync();
                 while (await reader.ReadAsync())
                 {
                     items.Add(new RuleSetItem

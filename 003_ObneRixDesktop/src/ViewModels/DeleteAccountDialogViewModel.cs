@@ -48,7 +48,7 @@ public class DeleteAccountDialogViewModel : ReactiveObject, IActivatableViewMode
 
     /// <summary>
     /// IsStep2 is computed and raises no change of its own, so every write to IsStep1 must be
-    /// followed by raising IsStep2, as at 132 and 193.
+    /// followed by raising IsStep2, as NextStepCommand and BackCommand do.
     /// </summary>
     public bool IsStep2 => !IsStep1;
 

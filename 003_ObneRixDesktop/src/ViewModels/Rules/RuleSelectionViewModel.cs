@@ -44,16 +44,16 @@ public class RuleSelectionViewModel : ViewModelBase, IRoutableViewModel
         set
         {
             this.RaiseAndSetIfChanged(ref _selectedTabIndex, value);
-            this.RaisePropertyChanged(nameof(SelectedTab));
+            this.RaisePropertyChanged(nameof(IsGeoIpTab));
         }
     }
 
     /// <summary>
     /// True when the geoip tab is shown.
     /// </summary>
-    public bool SelectedTab => SelectedTabIndex == 1;
+    public bool IsGeoIpTab => SelectedTabIndex == 1;
 
-    private string Category => SelectedTab ? "geoip" : "geosite";
+    private string Category => IsGeoIpTab ? "geoip" : "geosite";
 
     public string SearchText
     {
