@@ -35,7 +35,7 @@ namespace ObneRix.Desktop.Services
                 var item = document.Descendants("item").FirstOrDefault();
                 if (item != null)
                 {
-                    var updateInfo = new UpdateInfo
+                    return new UpdateInfo
                     {
                         Version = item.Element("version")?.Value,
                         DownloadUrl = item.Element("url")?.Value,
@@ -43,8 +43,6 @@ namespace ObneRix.Desktop.Services
                         PubDate = DateTime.TryParse(item.Element("pubDate")?.Value, out var pubDate) ? pubDate : null,
                         IsMandatory = bool.TryParse(item.Element("mandatory")?.Value, out var mandatory) && mandatory
                     };
-
-                    return updateInfo;
                 }
                 
                 return null;

@@ -61,7 +61,7 @@ public partial class MainWindow : Window
         }
 
         // 在 app 启动时，如果语言发生变化，刷新托盘菜单、VPN 状态、MembershipItem 等
-        MessageBus.Current.Listen<string>()!.Subscribe((data) =>
+        MessageBus.Current.Listen<string>().Subscribe((data) =>
         {
             if( data == "LanguageChanged")
             {
@@ -82,8 +82,7 @@ public partial class MainWindow : Window
                     try
                     {
                         // 向管道客户端发送停止命令
-                        PipeCommand command = new PipeCommand("Stop", "");
-                        await PipeClientManager.Instance.WriteMessageAsync(command);
+                        await PipeClientManager.Instance.WriteMessageAsync(new PipeCommand("Stop", ""));
                     }
                     catch (Exception e)
                     {
@@ -124,8 +123,7 @@ public partial class MainWindow : Window
                 SetupWindowBorderForCompatibility();
                 
                 // 初始化并启动 ObneRix 自定义协议的注册
-                UrlProtocolRegistrar registrar = new UrlProtocolRegistrar();
-                registrar.RegisterUrlProtocol();
+                new UrlProtocolRegistrar().RegisterUrlProtocol();
 
                 // sparkle
                 var webClient = App.Services.GetService<ApiClient>();
@@ -359,7 +357,7 @@ public partial class MainWindow : Window
 
         // Bus messages can come from any thread; every header change is posted to the UI thread
         // before touching the menu item.
-        MessageBus.Current.Listen<string>()!.Subscribe((data) =>
+        MessageBus.Current.Listen<string>().Subscribe((data) =>
         {
             if (data == "VpnOn")
             {

@@ -1,7 +1,6 @@
 using System;
 using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Data;
 using Avalonia.Interactivity;
 using ObneRix.Desktop.ViewModels.Rules;
 using Microsoft.Extensions.DependencyInjection;
@@ -22,7 +21,7 @@ namespace ObneRix.Desktop.Views.Rules
             }
             set
             {
-                SetValue(ViewModelProperty, value, BindingPriority.LocalValue);
+                SetValue(ViewModelProperty, value);
             }
         }
 
@@ -40,9 +39,9 @@ namespace ObneRix.Desktop.Views.Rules
 
         public RuleEditView()
         {
-            InitializeComponent(true);
+            InitializeComponent();
             DataContext = App.Services.GetService<RuleEditViewModel>();
-            this.WhenActivated((Action<IDisposable> disposables) =>
+            this.WhenActivated(disposables =>
             {
                 if (ViewModel != null)
                 {
@@ -85,10 +84,10 @@ namespace ObneRix.Desktop.Views.Rules
 
         private void OnProxyServerClicked(object? sender, RoutedEventArgs e)
         {
-            if (sender is Button button && button.Tag is string text && ViewModel != null)
+            if (sender is Button button && button.Tag is string tag && ViewModel != null)
             {
                 ViewModel.SelectOutboundType(RuleOutboundType.Proxy);
-                ViewModel.SelectProxyServer(text);
+                ViewModel.SelectProxyServer(tag);
             }
         }
     }
