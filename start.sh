@@ -17,7 +17,7 @@ trap 'kill $API_PID $VPN_PID 2>/dev/null || true' EXIT
 
 export OBNERIX_API_SERVER="http://127.0.0.1:$API_PORT"
 if [ -z "${DISPLAY:-}" ]; then
-  xvfb-run -a -s "-screen 0 1280x800x24" dotnet run --no-build --project 003_ObneRixDesktop
+  xvfb-run -a -s "-screen 0 1280x800x24" dotnet run --no-build --project ObneRix.Desktop
 else
-  dotnet run --no-build --project 003_ObneRixDesktop
+  dotnet run --no-build --project ObneRix.Desktop
 fi

@@ -37,7 +37,7 @@ for (var i = 0; i + 1 < args.Length; i++)
 rulesDb ??= FindRulesDb();
 if (rulesDb == null || !File.Exists(rulesDb))
 {
-    Console.Error.WriteLine("rules.db not found; pass --rules-db PATH (build it from 003_ObneRixDesktop/Assets/rules.sql)");
+    Console.Error.WriteLine("rules.db not found; pass --rules-db PATH (build it from ObneRix.Desktop/Assets/rules.sql)");
     return 1;
 }
 
@@ -461,7 +461,7 @@ static string? FindRulesDb()
 {
     for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
     {
-        var candidate = Path.Combine(dir.FullName, "003_ObneRixDesktop", "Assets", "rules.db");
+        var candidate = Path.Combine(dir.FullName, "ObneRix.Desktop", "Assets", "rules.db");
         if (File.Exists(candidate)) return candidate;
     }
     return null;

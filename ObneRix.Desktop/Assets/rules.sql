@@ -1,7 +1,7 @@
 -- Rule-set catalog shipped with the desktop program (Assets/rules.db is built from this file) and
 -- served by the stand-in API server (stubs/ApiServer). Build:
---   rm -f 003_ObneRixDesktop/Assets/rules.db
---   sqlite3 003_ObneRixDesktop/Assets/rules.db < 003_ObneRixDesktop/Assets/rules.sql
+--   rm -f ObneRix.Desktop/Assets/rules.db
+--   sqlite3 ObneRix.Desktop/Assets/rules.db < ObneRix.Desktop/Assets/rules.sql
 -- serverId is the id the API uses for a rule set (rule_id / id). img is NULL: no icon art yet.
 CREATE TABLE rule_set_catalog (
     id INTEGER PRIMARY KEY,
